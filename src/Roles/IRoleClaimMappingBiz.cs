@@ -1,0 +1,6 @@
+namespace FenbeRen.One.Roles
+{
+    public interface IRoleClaimMappingBiz
+    {
+    }
+}

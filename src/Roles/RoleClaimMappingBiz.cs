@@ -1,0 +1,6 @@
+namespace FenbeRen.One.Roles
+{
+    internal class RoleClaimMappingBiz : IRoleClaimMappingBiz
+    {
+    }
+}

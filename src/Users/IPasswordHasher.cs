@@ -1,0 +1,9 @@
+namespace FenbeRen.One.Users
+{
+    public interface IPasswordHasher
+    {
+        string ComputeHash(string plaintext, string salt);
+
+        string GenerateRandomPassword(int length);
+    }
+}
