@@ -13,9 +13,7 @@ namespace FenbeRen.One.Tests
         [Fact]
         public void AddOneCore_ResolvesEveryService()
         {
-            using var provider = Host.Build();
-            using var scope = provider.CreateScope();
-            var sp = scope.ServiceProvider;
+            var sp = Host.Services();
             Assert.NotNull(sp.GetRequiredService<IApiKeyBiz>());
             Assert.NotNull(sp.GetRequiredService<IClaimEntityBiz>());
             Assert.NotNull(sp.GetRequiredService<IFuncResourceBiz>());
