@@ -79,19 +79,18 @@ namespace FenbeRen.One.ApiKeys
         #region impl of RemoveClaimAsync
 
         /// <summary>
-        /// A key with no claims is treated as success rather than as a missing claim.
+        /// A key that lacks the claim, with or without other claims, gives a "404" error.
         /// </summary>
         public FSharpResult<ApiKey, IDomainErr> RemoveClaimForApiKey(IStringLocalizer localizer)
         {
             var apikey = this.ApiKey;
             var claim = this.ClaimEntity;
-            if (apikey.Claims == null || apikey.Claims.Count == 0)
+            if (apikey.Claims == null)
             {
-                return apikey.ZOk();
+                apikey.Claims = new List<ApiKeyClaim>();
             }
 
             var existingClaim = apikey.Claims.FirstOrDefault(uc => uc.ClaimEntityId == claim.Id);
-            // With claims present but not this one, the result is a "404" error.
             if (existingClaim == null)
             {
                 return new DummyErr(Code: "404", Message: localizer["ApiKey({0})不含有指定Claim(ClaimId={1})", apikey.Id, claim.Id]).ZErr<ApiKey>();

@@ -215,7 +215,7 @@ namespace FenbeRen.One.Users
         }
 
         public async Task<FSharpResult<User, string>> DisableUserAsync(string account){
-            var user = await _userRepo.GetFirstUserByAccountAsync(account, false);
+            var user = await _userRepo.GetFirstUserByAccountAsync(account, true);
             if (user == null){
                 return FSharpResultFactory.ToErrResult<User, string>(_localizer["账号={0}不存在！",account]);
             }
@@ -242,7 +242,7 @@ namespace FenbeRen.One.Users
         /// <param name="newPass">新的密码（密码为明文) </param>
         public async Task<FSharpResult<User,string>> ChangePasswordAsync(string account, string newPass)
         {
-            var existed = await _userRepo.GetFirstUserByAccountAsync(account,false);
+            var existed = await _userRepo.GetFirstUserByAccountAsync(account,true);
             if (existed == null)
             {
                 return FSharpResultFactory.ToErrResult<User, string>(_localizer["账号名={0}不存在或者已经被禁用！",account]);

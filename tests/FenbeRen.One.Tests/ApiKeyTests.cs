@@ -73,9 +73,9 @@ namespace FenbeRen.One.Tests
             Err("404", await Biz.AddClaimAsync(new Input_ApiKey_ChangeClaim { ApiKeyId = key.Id, ClaimEntityId = 99 }));
 
             var addRead = new Input_ApiKey_ChangeClaim { ApiKeyId = key.Id, ClaimEntityId = read.Id };
+            Err("404", await Biz.RemoveClaimAsync(new Input_ApiKey_ChangeClaim { ApiKeyId = key.Id, ClaimEntityId = write.Id }));
             Ok(await Biz.AddClaimAsync(addRead));
             Err("400", await Biz.AddClaimAsync(addRead));
-            Err("404", await Biz.RemoveClaimAsync(new Input_ApiKey_ChangeClaim { ApiKeyId = key.Id, ClaimEntityId = write.Id }));
             Assert.Single(key.Claims);
         }
     }
