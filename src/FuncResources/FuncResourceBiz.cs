@@ -42,9 +42,9 @@ namespace FenbeRen.One.FuncResources
                 return new FenbeRen.Zero.Core.DummyErr("400", this._localizer["指定的资源名已经存在({0})", input.UniqueName]).ZErr<CmdArgs_AddFuncResource>();
             }
 
-            // The raw ParentId is checked here. The CmdArgs constructor later maps 0 to 1, so a
-            // ParentId of 0 is looked up as 0 but stored as 1.
-            if(await this._resourceRepo.LoadResourceAsync(input.ParentId) == null)
+            // The CmdArgs constructor later maps a ParentId of 0 to 1, so the parent is looked up
+            // as it will be stored.
+            if(await this._resourceRepo.LoadResourceAsync(input.ParentId == 0 ? 1 : input.ParentId) == null)
             {
                 return new DummyErr("400", this._localizer["指定的父资源不存在(ParentId={0})", input.ParentId]).ZErr<CmdArgs_AddFuncResource>();
             }

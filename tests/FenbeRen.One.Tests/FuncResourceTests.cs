@@ -25,6 +25,7 @@ namespace FenbeRen.One.Tests
             var child = Ok(await Biz.AddFuncResourceAsync(new Input_AddFuncResource { UniqueName = "orders", ParentId = root.Id, Url = "/orders" }));
             Assert.Equal((root.Id, "/orders"), (child.ParentId, child.Url));
             Assert.Same(child, await _sp.GetRequiredService<IFuncResourceRepo>().LoadResourceAsync("orders"));
+            Assert.Equal(1, Ok(await Biz.AddFuncResourceAsync(new Input_AddFuncResource { UniqueName = "users" })).ParentId);
 
             var permission = new Input_FuncResource_ClaimPermission(child.Id, "perm", "read");
             Assert.Equal(new[] { ("perm", "read") }, Allowed(Ok(await Biz.AllowPermissionClaimAsync(permission))));
