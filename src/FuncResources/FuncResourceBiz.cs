@@ -4,6 +4,7 @@ using System.Security.Claims;
 using System.Linq;
 using System.Threading.Tasks;
 using Itminus.FSharpExtensions;
+using Microsoft.Extensions.Localization;
 using Microsoft.FSharp.Core;
 using FenbeRen.Zero.Core;
 namespace FenbeRen.One.FuncResources
@@ -16,9 +17,9 @@ namespace FenbeRen.One.FuncResources
     internal class FuncResourceBiz : IFuncResourceBiz
     {
         private readonly IFuncResourceRepo _resourceRepo;
-        private readonly Microsoft.Extensions.Localization.IStringLocalizer<FuncResourceBiz> _localizer;
+        private readonly IStringLocalizer<FuncResourceBiz> _localizer;
 
-        public FuncResourceBiz(IFuncResourceRepo resourceRepo, Microsoft.Extensions.Localization.IStringLocalizer<FuncResourceBiz> localizer)
+        public FuncResourceBiz(IFuncResourceRepo resourceRepo, IStringLocalizer<FuncResourceBiz> localizer)
         {
             this._resourceRepo = resourceRepo;
             this._localizer = localizer;
@@ -29,7 +30,7 @@ namespace FenbeRen.One.FuncResources
         /// back. AddAsync runs only when the command succeeded, and it saves immediately.
         /// </summary>
         public async Task<FSharpResult<FuncResource, IDomainErr>> AddFuncResourceAsync(CmdArgs_AddFuncResource cmdargs) =>
-            await FuncResourceCmds.AddFuncResource(cmdargs).ToTask() !
+            await FuncResourceCmds.AddFuncResource(cmdargs).ToTask()
             .SelectMany(resource => this._resourceRepo.AddAsync(resource, saveChanges : true).WithOkResult<FuncResource, IDomainErr>(resource),
             (resource, _) => resource);
 
@@ -39,7 +40,7 @@ namespace FenbeRen.One.FuncResources
             // is rejected with 400 before the parent is checked.
             if(await this._resourceRepo.LoadResourceAsync(input.UniqueName) != null)
             {
-                return new FenbeRen.Zero.Core.DummyErr("400", this._localizer["指定的资源名已经存在({0})", input.UniqueName]).ZErr<CmdArgs_AddFuncResource>();
+                return new DummyErr("400", this._localizer["指定的资源名已经存在({0})", input.UniqueName]).ZErr<CmdArgs_AddFuncResource>();
             }
 
             // The CmdArgs constructor later maps a ParentId of 0 to 1, so the parent is looked up
@@ -54,7 +55,7 @@ namespace FenbeRen.One.FuncResources
             return new CmdArgs_AddFuncResource(
                 uniqueName : input.UniqueName ,
                 parentId : input.ParentId ,
-                kind : input.Kind == 0 ? 0 : input.Kind,
+                kind : input.Kind,
                 tag : input.Tag ?? string.Empty,
                 url : input.Url ?? string.Empty,
                 description : input.Description ?? string.Empty).ZOk();
@@ -65,7 +66,7 @@ namespace FenbeRen.One.FuncResources
         /// is missing.
         /// </summary>
         public async Task<FSharpResult<FuncResource, IDomainErr>> AddFuncResourceAsync(Input_AddFuncResource input) =>
-            await MapInputToCmdArgsAsync(input) !
+            await MapInputToCmdArgsAsync(input)
             .SelectMany(cmd => this.AddFuncResourceAsync(cmd),
             (cmd, resource) => resource);
 
@@ -107,12 +108,12 @@ namespace FenbeRen.One.FuncResources
         /// that same instance, which is also the value returned.
         /// </summary>
         public async Task<FSharpResult<FuncResource, IDomainErr>> AllowPermissionClaimAsync(CmdArgs_FuncResourceClaimPermission cmdargs) =>
-            await FuncResourceCmds.AllowPermissionClaim(cmdargs).ToTask() !
+            await FuncResourceCmds.AllowPermissionClaim(cmdargs).ToTask()
             .SelectMany(c => this._resourceRepo.UpdateResouceAsync(c).WithOkResult<FuncResource, IDomainErr>(c),
             (c,z) => z);
 
         public async Task<FSharpResult<FuncResource, IDomainErr>> AllowPermissionClaimAsync(Input_FuncResource_ClaimPermission input) =>
-            await this.MapInputToCmdArgsAsync(input) !
+            await this.MapInputToCmdArgsAsync(input)
             .SelectMany(cmdarg => this.AllowPermissionClaimAsync(cmdarg),
             (cmdarg, resource) => resource );
 
@@ -121,22 +122,22 @@ namespace FenbeRen.One.FuncResources
         /// still passed to UpdateResouceAsync.
         /// </summary>
         public async Task<FSharpResult<FuncResource, IDomainErr>> RemovePermissionClaimAsync(CmdArgs_FuncResourceClaimPermission cmdargs) =>
-            await FuncResourceCmds.RemovePermissionClaim(cmdargs).ToTask() !
+            await FuncResourceCmds.RemovePermissionClaim(cmdargs).ToTask()
             .SelectMany(c => this._resourceRepo.UpdateResouceAsync(c).WithOkResult<FuncResource, IDomainErr>(c),
             (c,z) => z);
 
         public async Task<FSharpResult<FuncResource, IDomainErr>> RemovePermissionClaimAsync(Input_FuncResource_ClaimPermission input) =>
-            await this.MapInputToCmdArgsAsync(input) !
+            await this.MapInputToCmdArgsAsync(input)
             .SelectMany(cmdarg => this.RemovePermissionClaimAsync(cmdarg),
             (cmdarg, resource) => resource );
 
         public async Task<FSharpResult<FuncResource, IDomainErr>> ReplacePermissionClaimsAsync(CmdArgs_FuncResource_ReplaceClaimPermissions cmdargs) =>
-            await FuncResourceCmds.ReplacePermissionClaims(cmdargs).ToTask() !
+            await FuncResourceCmds.ReplacePermissionClaims(cmdargs).ToTask()
             .SelectMany(c => this._resourceRepo.UpdateResouceAsync(c).WithOkResult<FuncResource, IDomainErr>(c),
             (c,z) => z);
 
         public async Task<FSharpResult<FuncResource, IDomainErr>> ReplacePermissionClaimsAsync(Input_FuncResource_ReplaceClaimPermissions input) =>
-            await MapInputToCmdArgsAsync(input) !
+            await MapInputToCmdArgsAsync(input)
             .SelectMany(cmdarg => this.ReplacePermissionClaimsAsync(cmdarg),
             (cmdarg, op) => op);
 
