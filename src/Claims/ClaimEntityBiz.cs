@@ -66,24 +66,18 @@ namespace FenbeRen.One.Claims
             }
             // A null from FindAsync becomes a "404" error; otherwise the found entity is wrapped
             // in remove arguments and the tuple is projected back to just those arguments.
-            var cmdargsOrError = await FSharpResultTaskExtensions.Select(
-                FSharpResultTaskExtensions.Select(
-                    MapNullableToResultExtensions.MapNullableToResult(
-                        _claimRepo.FindAsync(input.Id),
-                        () => (IDomainErr)new DummyErr("404", _localizer["找不到相应的ClaimEntity(id={0})", input.Id])),
-                    (ClaimEntity entity) => (entity: entity, cmdarg: new CmdArgs_RemoveClaimEntity(entity))),
-                c => c.cmdarg);
-            return cmdargsOrError;
+            return await _claimRepo.FindAsync(input.Id)
+                .MapNullableToResult<ClaimEntity, IDomainErr>(() => new DummyErr("404", _localizer["找不到相应的ClaimEntity(id={0})", input.Id]))
+                .Select(entity => (entity: entity, cmdarg: new CmdArgs_RemoveClaimEntity(entity)))
+                .Select(c => c.cmdarg);
         }
 
         public async Task<FSharpResult<ClaimEntity, IDomainErr>> RemoveAsync(Input_RemoveClaimEntity input)
         {
             // Chains lookup and removal; a failed lookup short-circuits, so RemoveAsync(cmdarg)
             // runs only with a found entity.
-            return await FSharpResultTaskExtensions.SelectMany(
-                MapInputToCmdArgsAsync(input),
-                (CmdArgs_RemoveClaimEntity cmdarg) => RemoveAsync(cmdarg),
-                (CmdArgs_RemoveClaimEntity cmdarg, ClaimEntity e) => e);
+            return await MapInputToCmdArgsAsync(input)
+                .SelectMany(cmdarg => RemoveAsync(cmdarg), (cmdarg, e) => e);
         }
 
         public async Task<FSharpResult<ClaimEntity, IDomainErr>> UpdateAsync(CmdArgs_UpdateClaimEntity cmdarg)
@@ -117,24 +111,18 @@ namespace FenbeRen.One.Claims
             }
             // Unlike AddAsync, no duplicate check runs here, so a rename can produce a type and
             // value pair that already exists.
-            var cmdargsOrError = await FSharpResultTaskExtensions.Select(
-                FSharpResultTaskExtensions.Select(
-                    MapNullableToResultExtensions.MapNullableToResult(
-                        _claimRepo.FindAsync(input.Id),
-                        () => (IDomainErr)new DummyErr("404", _localizer["找不到相应的ClaimEntity(id={0})", input.Id])),
-                    (ClaimEntity entity) => (entity: entity, cmdarg: new CmdArgs_UpdateClaimEntity(entity, input.ClaimType, input.ClaimValue))),
-                c => c.cmdarg);
-            return cmdargsOrError;
+            return await _claimRepo.FindAsync(input.Id)
+                .MapNullableToResult<ClaimEntity, IDomainErr>(() => new DummyErr("404", _localizer["找不到相应的ClaimEntity(id={0})", input.Id]))
+                .Select(entity => (entity: entity, cmdarg: new CmdArgs_UpdateClaimEntity(entity, input.ClaimType, input.ClaimValue)))
+                .Select(c => c.cmdarg);
         }
 
         public async Task<FSharpResult<ClaimEntity, IDomainErr>> UpdateAsync(Input_UpdateClaimEntity input)
         {
             // Same chaining as the remove overload: the update runs only when the lookup
             // succeeded.
-            return await FSharpResultTaskExtensions.SelectMany(
-                MapInputToCmdArgsAsync(input),
-                (CmdArgs_UpdateClaimEntity cmdarg) => UpdateAsync(cmdarg),
-                (CmdArgs_UpdateClaimEntity cmdarg, ClaimEntity e) => e);
+            return await MapInputToCmdArgsAsync(input)
+                .SelectMany(cmdarg => UpdateAsync(cmdarg), (cmdarg, e) => e);
         }
     }
 }
