@@ -12,8 +12,8 @@ namespace FenbeRen.One.ApiKeys
         public static async Task<ClaimsPrincipal> LoadClaimsPricipalAsync(this IApiKeyRepo repo, string schema, ApiKey apikey)
         {
             var claims = await repo.LoadClaimsAsync(apikey);
-            var identity = new System.Security.Claims.ClaimsIdentity(claims, schema);
-            return new System.Security.Claims.ClaimsPrincipal(identity);
+            var identity = new ClaimsIdentity(claims, schema);
+            return new ClaimsPrincipal(identity);
         }
 
     }

@@ -272,13 +272,13 @@ namespace FenbeRen.One.Users
                     }
                     if (string.IsNullOrWhiteSpace(keyString))
                     {
-                        throw new System.InvalidOperationException(
+                        throw new InvalidOperationException(
                             "未配置 OneSettings.ResetPasswordTokenKey，且 OneSettings.PasswordPepper 为空，无法签发或校验重置密码令牌。");
                     }
                     var keyBytes = System.Text.Encoding.UTF8.GetBytes(keyString);
                     if (keyBytes.Length < 32)
                     {
-                        throw new System.InvalidOperationException(
+                        throw new InvalidOperationException(
                             "重置密码令牌的签名密钥长度不足：HMAC-SHA256 的密钥至少需要 32 字节（来自 OneSettings.ResetPasswordTokenKey 或 PasswordPepper）。");
                     }
                     this._resetPasswordTokenKey = keyBytes;

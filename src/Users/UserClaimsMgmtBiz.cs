@@ -24,8 +24,8 @@ namespace FenbeRen.One.Users
         public async Task<FSharpResult<CmdArgs_User_ChangeClaimForUser, IDomainErr>> MapInputToCmdArgsAsync(Input_User_ChangeClaimForUser input){ 
             return await (
                 from pair in (
-                    from u in _userRepo.LoadUserWithClaimsAsync(input.Account, true).MapNullableToResult<User, IDomainErr>(new DummyErr("404", _localizer["找不到指定的用户(Account={0})",input.Account]) as IDomainErr)
-                    from c in _claimEntityRepo.FindAsync(input.ClaimEntityId).MapNullableToResult(new DummyErr("404", _localizer["找不到指定的ClaimEntity(ClaimEntityId={0})",input.ClaimEntityId]) as IDomainErr)
+                    from u in _userRepo.LoadUserWithClaimsAsync(input.Account, true).MapNullableToResult<User, IDomainErr>(new DummyErr("404", _localizer["找不到指定的用户(Account={0})",input.Account]))
+                    from c in _claimEntityRepo.FindAsync(input.ClaimEntityId).MapNullableToResult<ClaimEntity, IDomainErr>(new DummyErr("404", _localizer["找不到指定的ClaimEntity(ClaimEntityId={0})",input.ClaimEntityId]))
                     select new {user = u, claim = c}
                 )
                 select new CmdArgs_User_ChangeClaimForUser(pair.user, pair.claim)

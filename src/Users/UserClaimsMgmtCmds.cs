@@ -14,7 +14,7 @@ namespace FenbeRen.One.Users
             var claim = cmdArgs.ClaimEntity;
             var uc = user.UserClaims.FirstOrDefault( uc => uc.ClaimEntityId == claim.Id);
             if (uc != null ) {
-                return IDomainFShaprExtensions.ZErr<User>(new DummyErr("400", localizer["用户({0})已含有指定Claim(ClaimId={1})",user.Account,claim.Id]) as IDomainErr);
+                return new DummyErr("400", localizer["用户({0})已含有指定Claim(ClaimId={1})",user.Account,claim.Id]).ZErr<User>();
             }
             uc = new UserClaim {
                 User = user,
@@ -31,7 +31,7 @@ namespace FenbeRen.One.Users
             var claim = cmdArgs.ClaimEntity;
             var uc = user.UserClaims.FirstOrDefault( uc => uc.ClaimEntityId == claim.Id);
             if (uc == null ) {
-                return IDomainFShaprExtensions.ZErr<User>(new DummyErr("404", localizer["用户({0})不含有指定Claim(ClaimId={1})",user.Account,claim.Id]) as IDomainErr);
+                return new DummyErr("404", localizer["用户({0})不含有指定Claim(ClaimId={1})",user.Account,claim.Id]).ZErr<User>();
             }
             user.UserClaims.Remove(uc);
             return FSharpResultFactory.ToOkResult<User, IDomainErr>(user);
