@@ -49,14 +49,13 @@ namespace FenbeRen.One.ApiKeys
             // The token is generated here, so callers never supply it; it is 16 random characters
             // from the hasher.
             var pass = _passwordHasher.GenerateRandomPassword(16);
-            var q = new CmdArgs_ApiKey_Create
+            return await CreateAsync(new CmdArgs_ApiKey_Create
             {
                 ClientIdentifier = input.ClientIdentifier,
                 Token = pass,
                 Description = input.Description,
                 KeyType = input.KeyType
-            };
-            return await CreateAsync(q);
+            });
         }
         #endregion
 

@@ -37,9 +37,7 @@ namespace FenbeRen.One.Users
                 {
                     password.Append(AllChars[NextInt(random, AllChars.Length)]);
                 }
-                string shuffledPassword = ShuffleString(password.ToString(), random);
-
-                return shuffledPassword;
+                return ShuffleString(password.ToString(), random);
             }
         }
         private string ShuffleString(string input, RandomNumberGenerator random)
