@@ -23,16 +23,16 @@ namespace FenbeRen.One.Users
         private readonly IStringLocalizer<DefaultUserManager> _localizer;
         private readonly IUserRepo _userRepo;
         private readonly IClaimEntityRepo _claimsRepo;
-        private readonly IRoleQry _roleMgr;
+        private readonly IRoleQry _roleQry;
         private readonly IPasswordHasher _passwordHasher;
         private readonly OneSettings _settings;
         private byte[]? _resetPasswordTokenKey;
 
-        public DefaultUserManager(IStringLocalizer<DefaultUserManager> localizer, IUserRepo userRepo, IClaimEntityRepo claimsRepo, IRoleQry roleMgr, IPasswordHasher passwordHasher, IOptions<OneSettings> opts){
+        public DefaultUserManager(IStringLocalizer<DefaultUserManager> localizer, IUserRepo userRepo, IClaimEntityRepo claimsRepo, IRoleQry roleQry, IPasswordHasher passwordHasher, IOptions<OneSettings> opts){
             _localizer = localizer;
             _userRepo = userRepo;
             _claimsRepo = claimsRepo;
-            this._roleMgr = roleMgr;
+            this._roleQry = roleQry;
             _passwordHasher = passwordHasher;
             _settings = opts.Value;
         }
@@ -92,16 +92,16 @@ namespace FenbeRen.One.Users
             if (user == null) {
                 return new List<Claim>();
             }
-            IList<ClaimEntity>? au = user.UserClaims?.Select(uc => uc.ClaimEntity)?.Where( c => c != null )?.ToList();
-            if (au == null) {
-                au = new List<ClaimEntity>();
+            IList<ClaimEntity>? claimEntities = user.UserClaims?.Select(uc => uc.ClaimEntity)?.Where( c => c != null )?.ToList();
+            if (claimEntities == null) {
+                claimEntities = new List<ClaimEntity>();
             }
             var result = new List<Claim>();
-            result.AddRange(au.Select(c => new Claim(c.ClaimType, c.ClaimValue)));
+            result.AddRange(claimEntities.Select(c => new Claim(c.ClaimType, c.ClaimValue)));
             // 如果用户选定了某些Role，顺便将选中的Role和所有子角色
-            foreach(var c in au){
+            foreach(var c in claimEntities){
                 if (ClaimTypes.Role == c.ClaimType) {
-                    var childrenRoles = await _roleMgr.ListChildrenAsync(c.Id);
+                    var childrenRoles = await _roleQry.ListChildrenAsync(c.Id);
                     result.AddRange(childrenRoles.Select(c => new Claim(c.ClaimType, c.ClaimValue)));
                 }
             }
